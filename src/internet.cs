@@ -1,0 +1,54 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+
+/// <summary>
+/// Logs whether a web request to google.com succeeds when the object starts.
+/// </summary>
+[Serializable()]
+public class internet : MonoBehaviour
+{
+    public virtual void Start()
+    {
+        if (CheckForInternetConnection() == true)
+            UnityEngine.Debug.Log("true");
+        else
+            UnityEngine.Debug.Log("false");
+    }
+
+    public virtual void Update()
+    {}
+
+    public virtual bool CheckForInternetConnection()
+    {
+        System.Net.WebClient client = null;
+        System.IO.Stream stream = null;
+        try
+        {
+            client = new System.Net.WebClient();
+            // Any failure to open the stream, including no network, lands in the catch and returns
+            // false.
+            stream = client.OpenRead("http://www.google.com");
+            stream.WriteTimeout = 1;
+            return true;
+        }
+        catch (System.Exception)
+        {
+            return false;
+        }
+        finally
+        {
+            // The finally block runs after the return value is set, so both objects are disposed
+            // on success and on failure.
+            if ((client != null))
+            {
+                ((System.ComponentModel.Component)(client)).Dispose();
+            }
+            if ((stream != null))
+            {
+                stream.Dispose();
+            }
+        }
+    }
+}

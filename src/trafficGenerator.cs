@@ -1,0 +1,174 @@
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// Spawns traffic every 0.1 s in a shuffled lane, based on how far ahead that lane's last car is.
+/// </summary>
+[Serializable()]
+public class trafficGenerator : UnityEngine.MonoBehaviour
+{
+    public Transform Lane0;
+    public Transform Lane1;
+    public Transform Lane2;
+    public float[] lanePos = new float[]
+    {
+        -54.5f,
+        -48.5f,
+        -42.64f
+    };
+    public Transform[] Lanes;
+    public Transform poolCars;
+
+    public int xxx;
+    public float max;
+    public int @lock;
+    public virtual void Start()
+    {
+        // Lanes is filled right after this call. The first invoke is 0.1 s later, so it already
+        // sees the array.
+        InvokeRepeating("laneGenerator", 0.1f, 0.1f);
+        Lanes = new Transform[]
+        {
+            Lane0,
+            Lane1,
+            Lane2,
+        };
+    }
+
+    public virtual void Update()
+    {
+        Debug.Log(xxx);
+    }
+
+    public virtual void laneGenerator()
+    {
+        var lanes = (UnityScript.Lang.Array)(System.Array)(new int[]
+        {
+            0,
+            1,
+            2
+        });
+        var shuffledLane = shuffle(lanes);
+        generateTraffic(System.Convert.ToInt32(shuffledLane[0]), 0);
+    }
+
+
+    public virtual float getAheadcarDistance(Int32 lane)
+    {
+        var childCount = Lanes[lane].GetChildCount();
+        float max = -1000;
+        {
+            var i = 0;
+            while (i < childCount)
+            {
+                if (!(Lanes[lane].GetChild(i).transform.Find("trafficCar").transform.position.z <= max))
+                    max = Lanes[lane].GetChild(i).transform.Find("trafficCar").transform.position.z;
+                ++i;
+            }
+        }
+        var dist = max - transform.position.z;
+        return dist <= 0 ? -1 : dist;
+    }
+
+    public virtual void generateTraffic(Int32 lane, Int32 d)
+    {
+        var distance = getAheadcarDistance(lane);
+        // A spawn happens only for a gap strictly between 30 and 100. An empty lane returns -1,
+        // which fails this test, so the -1 to 20 branch below never runs.
+        if (!((distance >= 100) || (distance <= 30)))
+        {
+            float temp;
+            if (distance == -1)
+                distance = 20;
+            // New car goes 30 to 64 units beyond the lane's furthest car, e.g. a gap of 50 with a
+            // roll of 40 puts it 90 ahead.
+            var temp2 = UnityEngine.Random.Range(30, 65);
+            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[lane], (lanePos[lane] - 2)), -0.4f, distance + transform.position.z + temp2);
+            poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
+            poolCars.GetChild(0).transform.parent = Lanes[lane].transform;
+            var check = 0;
+            temp = 0;
+            var zzz = distance + transform.position.z + temp2;
+            float Dist1;
+            if (lane == 0)
+            {
+                temp = System.Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                check = 1;
+                if ((temp % 2) == 0)
+                    check = 1;
+                else
+                    check = 2;
+                Dist1 = getAheadcarDistance(check);
+                // The lane index is subtracted from the distance, so the test depends on which
+                // lane was picked. The partner car is placed only when the gap minus index is
+                // outside 5 to 55, e.g. lane 1 with a gap of 40 gives 9, so no car.
+                if (!(UnityEngine.Mathf.Abs(Dist1 - check - 30) <= 25))
+                {
+                    // The partner car's z is picked up to 30 units behind the first car.
+                    poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
+                    poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
+                    poolCars.GetChild(0).transform.parent = Lanes[check].transform;
+                }
+                else
+                    xxx++;
+            }
+            else
+                if (lane == 1)
+                {
+                    temp = System.Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                    check = 0;
+                    if ((temp % 2) == 0)
+                        check = 0;
+                    else
+                        check = 2;
+                    var Dist2 = getAheadcarDistance(check);
+                    if (!(UnityEngine.Mathf.Abs(Dist2 - check - 30) <= 25))
+                    {
+                        poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
+                        poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
+                        poolCars.GetChild(0).transform.parent = Lanes[check].transform;
+                    }
+                    else
+                        xxx++;
+                }
+                else
+                    if (lane == 2)
+                    {
+                        temp = System.Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                        check = 0;
+                        if ((temp % 2) == 0)
+                            check = 0;
+                        else
+                            check = 1;
+                        var Dist3 = getAheadcarDistance(check);
+                        if (!(UnityEngine.Mathf.Abs(Dist3 - check - 30) <= 25))
+                        {
+                            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
+                            poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
+                            poolCars.GetChild(0).transform.parent = Lanes[check].transform;
+                        }
+                        else
+                            xxx++;
+                    }
+        }
+        // @lock is only written here, always set to 0.
+        @lock = 0;
+    }
+
+    public virtual UnityScript.Lang.Array shuffle(UnityScript.Lang.Array array)
+    {
+        {
+            var i = (int)(array.length - 1);
+            while (i > 0)
+            {
+                var j = Mathf.Floor((UnityEngine.Random.Range(0f, 1f)) * (i + 1));
+                var temp = array[i];
+                array[i] = array[(int)j];
+                array[(int)j] = temp;
+                --i;
+            }
+        }
+        return array;
+    }
+}
