@@ -160,9 +160,9 @@ public static class Scenes
         Add<oncollide>("rightIntersection", null);
 
         var roads = Add<levelInit>("levelInit", null);
-        (roads.gC, roads.pC) = (Road("generatorC", 0), Road("poolC", 500));
-        (roads.gS, roads.pS) = (Road("generatorS", 0), Road("poolS", 500));
-        (roads.gD, roads.pD) = (Road("generatorD", 0), Road("poolD", 500));
+        (roads.gC, roads.pC) = (Road("generatorC", 0), Road("poolC", -1000));
+        (roads.gS, roads.pS) = (Road("generatorS", 0), Road("poolS", -1000));
+        (roads.gD, roads.pD) = (Road("generatorD", 0), Road("poolD", -1000));
 
         Add<internet>("internet", null);
         Add<snap>("snap", null);

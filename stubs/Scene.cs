@@ -67,8 +67,6 @@ namespace UnityEngine
             return component;
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
         /// <summary>Calls the method of that name on each script of this object, with the value when it takes one.</summary>
