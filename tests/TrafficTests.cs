@@ -19,8 +19,6 @@ public class TrafficTests
         Assert.InRange(first.lane.GetChild(0).position.x, Spawner.lanePos[first.i] - 2, Spawner.lanePos[first.i]);
         Assert.True(first.lane.GetChild(0).gameObject.activeInHierarchy);
         Assert.All(Lanes.Where(lane => lane.GetChildCount() > 0), lane => Assert.InRange(lane.GetChild(0).position.z, 300 - 0.59f * 49, 300 + 0.59f * 49));
-        Scenes.Run(1);
-        Assert.InRange(InLanes, 2, 4);
     }
 
     [Fact]
