@@ -44,6 +44,7 @@ public static class Program
         var points = GameObject.Find("Points").GetComponent<Points>();
         var display = GameObject.Find("Score").GetComponent<score>();
         var sensors = jeep.transform.Find("sensors");
+        void Send(string sensor, string message, Collider car) => sensors.Find(sensor).gameObject.SendMessage(message, car);
         Console.WriteLine("game: road " + GameObject.Find("GENERATOR").transform.GetChild(0).name + " under GENERATOR; accelerator pressed");
         jeep.onSpeedDown();
         jeep.rigidbody.velocity = new Vector3(0, 0, 50);
@@ -54,17 +55,17 @@ public static class Program
             {
                 Console.WriteLine("a traffic car brushes past: near miss");
                 var car = NearestCar(spawner);
-                sensors.Find("closeMove").gameObject.SendMessage("OnTriggerEnter", car);
-                sensors.Find("closeMove").gameObject.SendMessage("OnTriggerExit", car);
+                Send("closeMove", "OnTriggerEnter", car);
+                Send("closeMove", "OnTriggerExit", car);
                 Scenes.Run(0.02f);
             }
             if (second == 7)
             {
                 Console.WriteLine("a traffic car is overtaken close by");
                 var car = NearestCar(spawner);
-                sensors.Find("closeDistanceStarting").gameObject.SendMessage("OnTriggerEnter", car);
-                sensors.Find("closeDistanceEnding").gameObject.SendMessage("OnTriggerEnter", car);
-                sensors.Find("closeDistanceEnding").gameObject.SendMessage("OnTriggerExit", car);
+                Send("closeDistanceStarting", "OnTriggerEnter", car);
+                Send("closeDistanceEnding", "OnTriggerEnter", car);
+                Send("closeDistanceEnding", "OnTriggerExit", car);
                 Scenes.Run(0.02f);
             }
             Console.WriteLine($"{second} s: speed {jeep.speedGUI.text}, score {display.text.text} {(display.scoreDiffer.gameObject.activeSelf ? display.scoreDiffer.text : "")}, " +

@@ -172,7 +172,9 @@ namespace UnityEngine
             Time.time = (float)now;
             loaded = true;
             Sync();
-            for (var waiting = Scripts().Where(s => !s.started).ToList(); waiting.Any(s => s.isActiveAndEnabled); waiting = Scripts().Where(s => !s.started).ToList())
+            // Scripts that a Start activates start in this frame too.
+            List<MonoBehaviour> waiting;
+            while ((waiting = Scripts().Where(s => !s.started && s.isActiveAndEnabled).ToList()).Count > 0)
                 foreach (var script in waiting.Where(s => s.isActiveAndEnabled))
                 {
                     script.started = true;
