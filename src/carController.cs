@@ -230,9 +230,9 @@ public class carController : MonoBehaviour {
 
 	public void carMove () {
 		if (isBrake == 0) {
-			// Below the target speed and not reversing, the minimum torque is applied. Full torque
-			// is applied only while the accelerator is held.
-			if (currentspeed < speed && currentspeed > -0.01f) {
+			// With the accelerator released, below the target speed and not reversing, the minimum
+			// torque is applied. Full torque is applied only while the accelerator is held.
+			if (currentspeed < speed && currentspeed > -0.01f && isSpeedup == 0) {
 				wheelBR.motorTorque = minMotorTorque;
 				wheelBL.motorTorque = minMotorTorque;
 				wheelBR.brakeTorque = 0;
@@ -442,7 +442,7 @@ public class carController : MonoBehaviour {
 	public void OnCollisionEnter (Collision collision) {
 		// Pushes the traffic car 5 back on z and stops both cars before switching to the game-over
 		// UI. The jeep is set kinematic, and AI cars follow it.
-		if (collision.transform.name == "trafficCar"){
+		if (collision.transform.name == "trafficCar" && gameover == 0){
 			Vector3 trafficPosition = collision.transform.position;
 			trafficPosition.z = collision.transform.position.z + 5;
 			collision.transform.position = trafficPosition;

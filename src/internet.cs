@@ -28,9 +28,14 @@ public class internet : MonoBehaviour
         {
             client = new System.Net.WebClient();
             // Any failure to open the stream, including no network, lands in the catch and returns
-            // false.
-            stream = client.OpenRead("http://www.google.com");
-            stream.WriteTimeout = 1;
+            // false. A request still open after 1 s is cancelled and also returns false.
+            var open = client.OpenReadTaskAsync("http://www.google.com");
+            if (!open.Wait(1000))
+            {
+                client.CancelAsync();
+                return false;
+            }
+            stream = open.Result;
             return true;
         }
         catch (System.Exception)

@@ -178,8 +178,7 @@ public class newTrafficGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// Fisher-Yates shuffle in place. Floor of Random.Range(0f,1f)*(i+1) gives an index from 0 to
-    /// i, with i+1 possible only when the float range returns exactly 1.
+    /// Fisher-Yates shuffle in place. Random.Range(0, i+1) gives an index from 0 to i.
     /// </summary>
     public virtual UnityScript.Lang.Array shuffle(UnityScript.Lang.Array array)
     {
@@ -187,7 +186,7 @@ public class newTrafficGenerator : MonoBehaviour
             var i = (int)(array.length - 1);
             while (i > 0)
             {
-                var j = Mathf.Floor((UnityEngine.Random.Range(0f, 1f)) * (i + 1));
+                var j = UnityEngine.Random.Range(0, i + 1);
                 var temp = array[i];
                 array[i] = array[(int)j];
                 array[(int)j] = temp;

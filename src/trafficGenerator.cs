@@ -74,9 +74,9 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
     public virtual void generateTraffic(Int32 lane, Int32 d)
     {
         var distance = getAheadcarDistance(lane);
-        // A spawn happens only for a gap strictly between 30 and 100. An empty lane returns -1,
-        // which fails this test, so the -1 to 20 branch below never runs.
-        if (!((distance >= 100) || (distance <= 30)))
+        // A spawn happens for a gap strictly between 30 and 100, or for an empty lane (-1), which
+        // then counts as a gap of 20.
+        if (distance == -1 || !((distance >= 100) || (distance <= 30)))
         {
             float temp;
             if (distance == -1)
@@ -100,10 +100,9 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
                 else
                     check = 2;
                 Dist1 = getAheadcarDistance(check);
-                // The lane index is subtracted from the distance, so the test depends on which
-                // lane was picked. The partner car is placed only when the gap minus index is
-                // outside 5 to 55, e.g. lane 1 with a gap of 40 gives 9, so no car.
-                if (!(UnityEngine.Mathf.Abs(Dist1 - check - 30) <= 25))
+                // The partner car is placed only when the partner lane's gap is outside 5 to 55,
+                // e.g. a gap of 40 gives 10, so no car.
+                if (!(UnityEngine.Mathf.Abs(Dist1 - 30) <= 25))
                 {
                     // The partner car's z is picked up to 30 units behind the first car.
                     poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
@@ -123,7 +122,7 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
                     else
                         check = 2;
                     var Dist2 = getAheadcarDistance(check);
-                    if (!(UnityEngine.Mathf.Abs(Dist2 - check - 30) <= 25))
+                    if (!(UnityEngine.Mathf.Abs(Dist2 - 30) <= 25))
                     {
                         poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
                         poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
@@ -142,7 +141,7 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
                         else
                             check = 1;
                         var Dist3 = getAheadcarDistance(check);
-                        if (!(UnityEngine.Mathf.Abs(Dist3 - check - 30) <= 25))
+                        if (!(UnityEngine.Mathf.Abs(Dist3 - 30) <= 25))
                         {
                             poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
                             poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
@@ -162,7 +161,7 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
             var i = (int)(array.length - 1);
             while (i > 0)
             {
-                var j = Mathf.Floor((UnityEngine.Random.Range(0f, 1f)) * (i + 1));
+                var j = UnityEngine.Random.Range(0, i + 1);
                 var temp = array[i];
                 array[i] = array[(int)j];
                 array[(int)j] = temp;

@@ -64,7 +64,7 @@ public class GameTests
         Assert.InRange(car.steeringWheelCar.localEulerAngles.z, 336, 359);
         Assert.Equal(11.2f, car.CarBodyTrans.eulerAngles.y, 3);
         Assert.NotEqual(0, car.wheelBLTrans.localEulerAngles.x);
-        Assert.Equal(car.minMotorTorque, car.wheelBR.motorTorque);
+        Assert.Equal(car.maxMotorTorque, car.wheelBR.motorTorque);
         Assert.InRange(Points.speed, 0.9f, 1.1f);
         car.onBrakesDown();
         Assert.Equal(42.5f, car.rigidbody.velocity.z, 3);
@@ -111,7 +111,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Rear_torque_is_minimum_below_target_full_at_target_none_above_and_brakes_while_braking()
+    public void Rear_torque_is_minimum_below_target_full_while_accelerating_none_above_and_brakes_while_braking()
     {
         Play.Fresh(2);
         var car = Jeep;
@@ -119,7 +119,6 @@ public class GameTests
         car.carMove();
         Assert.Equal(new[] { car.minMotorTorque, 0 }, new[] { car.wheelBR.motorTorque, car.wheelBR.brakeTorque });
         car.onSpeedDown();
-        car.currentspeed = -5;
         car.carMove();
         Assert.Equal(car.maxMotorTorque, car.wheelBL.motorTorque);
         car.currentspeed = car.maximumspeed + 10;
@@ -316,6 +315,13 @@ public class GameTests
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
             Assert.Contains("true", Play.Console(() => Play.Fresh(2)));
             answer.Wait();
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+            var check = Task.Run(() => Play.Find<internet>("internet").CheckForInternetConnection());
+            Assert.True(check.Wait(10000));
+            Assert.False(check.Result);
+            silent.Stop();
             listener.Stop();
             Assert.Contains("false", Play.Console(() => Play.Fresh(2)));
         }

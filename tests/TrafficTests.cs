@@ -47,6 +47,17 @@ public class TrafficTests
     }
 
     [Fact]
+    public void Older_spawner_fills_an_empty_lane_50_to_84_ahead_with_a_partner_car()
+    {
+        Play.Fresh(2);
+        Spawner.enabled = false;
+        Play.Find<trafficGenerator>("Jeep").enabled = true;
+        Play.Console(() => Scenes.Run(0.12f));
+        Assert.Equal(2, InLanes);
+        Assert.InRange(Lanes.Where(lane => lane.GetChildCount() > 0).Max(lane => lane.GetChild(0).position.z), 50, 84);
+    }
+
+    [Fact]
     public void Older_spawner_places_nothing_for_a_gap_of_100_or_more()
     {
         Play.Fresh(2);
