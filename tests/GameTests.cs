@@ -12,7 +12,7 @@ public class GameTests
     static Points Points => Play.Find<Points>("Points");
 
     [Fact]
-    public void J6_level_start_names_and_activates_the_chosen_road_set()
+    public void Level_start_names_and_activates_the_chosen_road_set()
     {
         foreach (var (level, chosen) in new[] { (0, "C"), (1, "S"), (2, "D") })
         {
@@ -40,7 +40,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_jeep_applies_settings_steers_by_tilt_drives_brakes_and_counts_speed()
+    public void Jeep_applies_settings_steers_by_tilt_drives_brakes_and_counts_speed()
     {
         Play.Fresh(2, () =>
         {
@@ -131,7 +131,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_camera_view_plays_the_jeep_clip_both_ways_and_shows_the_matching_controls()
+    public void Camera_view_plays_the_jeep_clip_both_ways_and_shows_the_matching_controls()
     {
         Play.Fresh(2, () => PlayerPrefs.SetInt("steering", 1));
         var car = Jeep;
@@ -151,7 +151,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_crash_ends_the_run_with_the_totals_and_the_top_three()
+    public void Crash_ends_the_run_with_the_totals_and_the_top_three()
     {
         Play.Fresh(2, () =>
         {
@@ -210,7 +210,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_leaving_a_road_piece_moves_the_spare_500_ahead_and_pools_the_piece()
+    public void Leaving_a_road_piece_moves_the_spare_500_ahead_and_pools_the_piece()
     {
         Play.Fresh(2);
         var generator = GameObject.Find("GENERATOR").transform;
@@ -223,7 +223,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J15_near_miss_and_overtake_score_unless_a_front_hit_cancels_that_pass()
+    public void Near_miss_and_overtake_score_unless_a_front_hit_cancels_that_pass()
     {
         Play.Fresh(2);
         var sensors = Jeep.transform.Find("sensors");
@@ -261,7 +261,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J16_score_shows_the_total_and_flashes_the_gain_for_a_second()
+    public void Score_shows_the_total_and_flashes_the_gain_for_a_second()
     {
         Play.Fresh(2);
         var display = Play.Find<score>("Score");
@@ -276,7 +276,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J17_intersections_straighten_the_jeep_and_push_it_sideways()
+    public void Intersections_straighten_the_jeep_and_push_it_sideways()
     {
         Play.Fresh(2);
         var jeep = Jeep.transform;
@@ -293,7 +293,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J18_connection_check_logs_true_when_the_request_succeeds_and_false_when_it_fails()
+    public void Connection_check_logs_true_when_the_request_succeeds_and_false_when_it_fails()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -333,7 +333,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J19_path_gizmo_draws_through_the_waypoints_first_line_in_ray_colour_then_black()
+    public void Path_gizmo_draws_through_the_waypoints_first_line_in_ray_colour_then_black()
     {
         Play.Fresh(2);
         var group = Jeep.GetComponent<newTrafficGenerator>().poolCars.GetChild(0).Find("pathGroup");

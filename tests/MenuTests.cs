@@ -4,7 +4,7 @@ using Xunit;
 public class MenuTests
 {
     [Fact]
-    public void J1_menu_writes_only_missing_defaults_and_shows_top_three()
+    public void Menu_writes_only_missing_defaults_and_shows_top_three()
     {
         Play.Fresh(0, () =>
         {
@@ -21,7 +21,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_highscore_panel_opens_and_closes_with_its_children()
+    public void Highscore_panel_opens_and_closes_with_its_children()
     {
         Play.Fresh(0);
         var menu = Play.Find<GUIEvents>("Menu");
@@ -34,7 +34,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_play_loads_the_scene_and_rate_us_opens_the_store_page()
+    public void Play_loads_the_scene_and_rate_us_opens_the_store_page()
     {
         Play.Fresh(0);
         var menu = Play.Find<GUIEvents>("Menu");
@@ -46,7 +46,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_options_show_saved_settings_and_each_click_flips_and_saves()
+    public void Options_show_saved_settings_and_each_click_flips_and_saves()
     {
         Play.Fresh(0, () =>
         {
@@ -85,7 +85,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_level_select_follows_and_toggles_fog_saves_the_level_and_loads_the_game()
+    public void Level_select_follows_and_toggles_fog_saves_the_level_and_loads_the_game()
     {
         Play.Fresh(1, () => PlayerPrefs.SetInt("fog", 1));
         var select = Play.Find<changeLevel>("LevelSelect");

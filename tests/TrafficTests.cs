@@ -9,7 +9,7 @@ public class TrafficTests
     static int InLanes => Lanes.Sum(lane => lane.GetChildCount());
 
     [Fact]
-    public void J10_spawner_places_pooled_cars_300_ahead_in_random_lanes_every_second()
+    public void Spawner_places_pooled_cars_300_ahead_in_random_lanes_every_second()
     {
         Play.Fresh(2);
         Scenes.Run(1);
@@ -31,7 +31,7 @@ public class TrafficTests
     }
 
     [Fact]
-    public void J11_older_spawner_places_a_car_30_to_64_beyond_a_lane_whose_last_car_is_30_to_100_ahead()
+    public void Older_spawner_places_a_car_30_to_64_beyond_a_lane_whose_last_car_is_30_to_100_ahead()
     {
         Play.Fresh(2);
         Spawner.enabled = false;
@@ -70,7 +70,7 @@ public class TrafficTests
     }
 
     [Fact]
-    public void J12_ai_car_follows_its_waypoints_drives_resets_on_enable_and_freezes_with_the_jeep()
+    public void Ai_car_follows_its_waypoints_drives_resets_on_enable_and_freezes_with_the_jeep()
     {
         Play.Fresh(2);
         var root = Play.Place(1, 100);
@@ -107,7 +107,7 @@ public class TrafficTests
     }
 
     [Fact]
-    public void J13_traffic_car_horns_sounds_behind_pays_one_pass_bonus_and_returns_to_the_pool()
+    public void Traffic_car_horns_sounds_behind_pays_one_pass_bonus_and_returns_to_the_pool()
     {
         Play.Fresh(2);
         var jeep = Play.Find<carController>("Jeep").transform;
