@@ -360,7 +360,6 @@ public class carController : MonoBehaviour {
 		meshRotation.eulerAngles = meshAngles;
 		meshTrans.transform.rotation = meshRotation;
 
-		 newY = 40 * isAceleration;
 		Vector3 bodyAngles = CarBodyTrans.eulerAngles;
 		bodyAngles.y = newY;
 		this.CarBodyTrans.eulerAngles = bodyAngles;

@@ -27,7 +27,7 @@ public class closeMove : UnityEngine.MonoBehaviour
         if (collision.gameObject.tag == "trafficCar")
         {
             if (isCollided == 0 && c == 1)
-                UnityEngine.GameObject.Find("Points").GetComponent<Points>().closeMove = UnityEngine.GameObject.Find("Points").GetComponent<Points>().closeMove + 50;
+                UnityEngine.GameObject.Find("Points").GetComponent<Points>().closeMove += 50;
             c = 0;
             isCollided = 0;
         }

@@ -22,9 +22,9 @@ public class destoryObjects : MonoBehaviour {
 			temp.z += 500;
 			// Child 0 of "poolingRoad" must exist, so the pool cannot be empty at this point.
 			Transform newRoad = GameObject.Find("poolingRoad").transform.GetChild(0);
-			newRoad.transform.parent = Parent;
+			newRoad.parent = Parent;
 			newRoad.rigidbody.MovePosition(temp);
-			gameObject.transform.parent.gameObject.transform.parent = GameObject.Find("poolingRoad").transform;
+			transform.parent.parent = GameObject.Find("poolingRoad").transform;
 		}
 	}
 }

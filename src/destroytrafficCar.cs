@@ -31,7 +31,7 @@ public class destroytrafficCar : UnityEngine.MonoBehaviour
         // past; destroy resets it.
         if (!(driverCar.transform.position.z <= (trafficCar.transform.position.z + 10)) && t == 0)
         {
-            UnityEngine.GameObject.Find("Points").transform.GetComponent<Points>().carPass = UnityEngine.GameObject.Find("Points").transform.GetComponent<Points>().carPass + 5;
+            UnityEngine.GameObject.Find("Points").transform.GetComponent<Points>().carPass += 5;
             t = 1;
         }
         // Past 20 units the car is recycled, so the pass bonus at 10 units always fires first.
@@ -55,10 +55,9 @@ public class destroytrafficCar : UnityEngine.MonoBehaviour
         transform.GetChild(0).transform.position = UnityEngine.Vector3.zero;
         transform.GetChild(0).transform.rotation = UnityEngine.Quaternion.identity;
         // The child car is turned to face 180 degrees around y after its rotation was reset.
-        int a = 180;
         UnityEngine.Quaternion tempAngle = transform.GetChild(0).transform.rotation;
         UnityEngine.Vector3 temp2 = tempAngle.eulerAngles;
-        temp2.y = a;
+        temp2.y = 180;
         tempAngle.eulerAngles = temp2;
         transform.GetChild(0).transform.rotation = tempAngle;
     }

@@ -16,8 +16,6 @@ public class frontcollision : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void OnTriggerEnter(UnityEngine.Collider collision)
     {
-        // d is computed but not used.
-        var d = (collision.transform.position.z - transform.position.z);
         if (collision.gameObject.tag == "trafficCar")
         {
             transform.parent.Find("closeDistanceEnding").GetComponent<sideCollision>().isCollided = 1;

@@ -11,7 +11,7 @@ public class internet : MonoBehaviour
 {
     public virtual void Start()
     {
-        if (CheckForInternetConnection() == true)
+        if (CheckForInternetConnection())
             UnityEngine.Debug.Log("true");
         else
             UnityEngine.Debug.Log("false");
@@ -46,11 +46,11 @@ public class internet : MonoBehaviour
         {
             // The finally block runs after the return value is set, so both objects are disposed
             // on success and on failure.
-            if ((client != null))
+            if (client != null)
             {
-                ((System.ComponentModel.Component)(client)).Dispose();
+                client.Dispose();
             }
-            if ((stream != null))
+            if (stream != null)
             {
                 stream.Dispose();
             }

@@ -46,14 +46,14 @@ public class newTrafficGenerator : MonoBehaviour
     public virtual void gen()
     {
         // Shuffles 0 to 2 and keeps the first, which picks one lane at random.
-        var lanes = (UnityScript.Lang.Array)(System.Array)(new int[]
+        var lanes = (UnityScript.Lang.Array)(new int[]
         {
             0,
             1,
             2
         });
         var shuffledLane = shuffle(lanes);
-        generator(int.Parse((shuffledLane[0]).ToString()));
+        generator(System.Convert.ToInt32(shuffledLane[0]));
     }
 
     public virtual void generator(int lane)
@@ -80,18 +80,18 @@ public class newTrafficGenerator : MonoBehaviour
             poolCars.GetChild(0).transform.parent = Lanes[lane].transform;
 
             float check;
-            object temp;
+            int temp;
             float otherDistance;
             if (lane == 0)
             {
                 // An even roll picks the first of the two other lanes and an odd roll the second.
-                check = System.Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                check = UnityEngine.Random.Range(0, 100);
                 temp = 1;
                 if ((check % 2) == 0)
                     temp = 1;
                 else
                     temp = 2;
-                otherDistance = getAheadcarDistance((Int32) temp);
+                otherDistance = getAheadcarDistance(temp);
                 currentLaneDistance = otherDistance + z;
                 racrCurrentLaneAheadCarDist = generator - currentLaneDistance;
                 if (!(racrCurrentLaneAheadCarDist <= range))
@@ -101,21 +101,21 @@ public class newTrafficGenerator : MonoBehaviour
                     check = UnityEngine.Random.Range(0, 60) / 100.0f * range;
                     if ((UnityEngine.Random.Range(40, 60) % 2) == 0)
                         check = check * -1;
-                    poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[(Int32) temp], (lanePos[(Int32) temp] - 2)), -0.4f, generator + check);
+                    poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[temp], (lanePos[temp] - 2)), -0.4f, generator + check);
                     poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                    poolCars.GetChild(0).transform.parent = Lanes[(Int32) temp].transform;
+                    poolCars.GetChild(0).transform.parent = Lanes[temp].transform;
                 }
             }
             else
                 if (lane == 1)
                 {
-                    check = Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                    check = UnityEngine.Random.Range(0, 100);
                     temp = 0;
                     if ((check % 2) == 0)
                         temp = 0;
                     else
                         temp = 2;
-                    var otherDistanceL = getAheadcarDistance((Int32) temp);
+                    var otherDistanceL = getAheadcarDistance(temp);
                     currentLaneDistance = otherDistanceL + z;
                     racrCurrentLaneAheadCarDist = generator - currentLaneDistance;
                     if (!(racrCurrentLaneAheadCarDist <= range))
@@ -123,21 +123,21 @@ public class newTrafficGenerator : MonoBehaviour
                         check = UnityEngine.Random.Range(0, 60) / 100.0f * range;
                         if (UnityEngine.Random.Range(40, 60) % 2 == 0)
                             check = check * -1;
-                        poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[(Int32) temp], (lanePos[(Int32) temp] - 2)), -0.4f, generator + check);
+                        poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[temp], (lanePos[temp] - 2)), -0.4f, generator + check);
                         poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                        poolCars.GetChild(0).transform.parent = Lanes[(Int32) temp].transform;
+                        poolCars.GetChild(0).transform.parent = Lanes[temp].transform;
                     }
                 }
                 else
                     if (lane == 2)
                     {
-                        check = Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                        check = UnityEngine.Random.Range(0, 100);
                         temp = 0;
                         if ((check % 2) == 0)
                             temp = 0;
                         else
                             temp = 1;
-                        var otherDistanceR = getAheadcarDistance((Int32) temp);
+                        var otherDistanceR = getAheadcarDistance(temp);
                         currentLaneDistance = otherDistanceR + z;
                         racrCurrentLaneAheadCarDist = generator - currentLaneDistance;
                         if (!(racrCurrentLaneAheadCarDist <= range))
@@ -145,9 +145,9 @@ public class newTrafficGenerator : MonoBehaviour
                             check = UnityEngine.Random.Range(0, 60) / 100.0f * range;
                             if ((UnityEngine.Random.Range(40, 60) % 2) == 0)
                                 check = check * -1;
-                            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[(Int32) temp], (lanePos[(Int32) temp] - 2)), -0.4f, generator + check);
+                            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[temp], (lanePos[temp] - 2)), -0.4f, generator + check);
                             poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                            poolCars.GetChild(0).transform.parent = Lanes[(Int32) temp].transform;
+                            poolCars.GetChild(0).transform.parent = Lanes[temp].transform;
                         }
                     }
         }
@@ -183,13 +183,13 @@ public class newTrafficGenerator : MonoBehaviour
     public virtual UnityScript.Lang.Array shuffle(UnityScript.Lang.Array array)
     {
         {
-            var i = (int)(array.length - 1);
+            var i = array.length - 1;
             while (i > 0)
             {
                 var j = UnityEngine.Random.Range(0, i + 1);
                 var temp = array[i];
-                array[i] = array[(int)j];
-                array[(int)j] = temp;
+                array[i] = array[j];
+                array[j] = temp;
                 --i;
             }
         }

@@ -18,10 +18,9 @@ public class oncollide : UnityEngine.MonoBehaviour
     {
         if (other.gameObject.tag == "driverCar")
         {
-            var angle = 0;
             UnityEngine.Quaternion tempAngle = other.transform.parent.transform.rotation;
             UnityEngine.Vector3 temp = tempAngle.eulerAngles;
-            temp.y = angle;
+            temp.y = 0;
             tempAngle.eulerAngles = temp;
             other.transform.parent.transform.rotation = tempAngle;
 
@@ -31,9 +30,8 @@ public class oncollide : UnityEngine.MonoBehaviour
                 // leftIntersection pushes the car +1 on x and rightIntersection pushes it -1.
                 temp.x = other.transform.parent.transform.position.x + 1;
                 other.transform.parent.transform.position = temp;
-                angle = 0;
                 temp = other.transform.parent.transform.eulerAngles; 
-                temp.y = angle;
+                temp.y = 0;
                 other.transform.parent.transform.eulerAngles = temp;
             }
             else
@@ -42,9 +40,8 @@ public class oncollide : UnityEngine.MonoBehaviour
                     temp = other.transform.parent.transform.position;
                     temp.x = other.transform.parent.transform.position.x - 1;
                     other.transform.parent.transform.position = temp;
-                    angle = 0;
                     temp = other.transform.parent.transform.eulerAngles;
-                    temp.y = angle;
+                    temp.y = 0;
                     other.transform.parent.transform.eulerAngles = temp;
 
                 }

@@ -33,7 +33,7 @@ public class sideCollision : UnityEngine.MonoBehaviour
         if (collision.tag == "trafficCar")
         {
             if (isCollided == 0 && closeDistanceStarting == 1 && closeDistanceEnding == 1)
-                UnityEngine.GameObject.Find("Points").GetComponent<Points>().overtake = UnityEngine.GameObject.Find("Points").GetComponent<Points>().overtake + 100;
+                UnityEngine.GameObject.Find("Points").GetComponent<Points>().overtake += 100;
             // All flags clear on every traffic exit, even when no points were given.
             closeDistanceStarting = 0;
             closeDistanceEnding = 0;

@@ -43,7 +43,7 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
 
     public virtual void laneGenerator()
     {
-        var lanes = (UnityScript.Lang.Array)(System.Array)(new int[]
+        var lanes = (UnityScript.Lang.Array)(new int[]
         {
             0,
             1,
@@ -93,7 +93,7 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
             float Dist1;
             if (lane == 0)
             {
-                temp = System.Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                temp = UnityEngine.Random.Range(0, 100);
                 check = 1;
                 if ((temp % 2) == 0)
                     check = 1;
@@ -115,7 +115,7 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
             else
                 if (lane == 1)
                 {
-                    temp = System.Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                    temp = UnityEngine.Random.Range(0, 100);
                     check = 0;
                     if ((temp % 2) == 0)
                         check = 0;
@@ -134,7 +134,7 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
                 else
                     if (lane == 2)
                     {
-                        temp = System.Convert.ToInt32(UnityEngine.Random.Range(0, 100));
+                        temp = UnityEngine.Random.Range(0, 100);
                         check = 0;
                         if ((temp % 2) == 0)
                             check = 0;
@@ -158,13 +158,13 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
     public virtual UnityScript.Lang.Array shuffle(UnityScript.Lang.Array array)
     {
         {
-            var i = (int)(array.length - 1);
+            var i = array.length - 1;
             while (i > 0)
             {
                 var j = UnityEngine.Random.Range(0, i + 1);
                 var temp = array[i];
-                array[i] = array[(int)j];
-                array[(int)j] = temp;
+                array[i] = array[j];
+                array[j] = temp;
                 --i;
             }
         }
