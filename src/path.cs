@@ -15,21 +15,12 @@ public class path : MonoBehaviour
         Gizmos.color = rayColor;
         var pathTransforms = GetComponentsInChildren(typeof(Transform));
         e = new UnityScript.Lang.Array();
-        Transform t;
+        foreach (Transform t in pathTransforms)
         {
-            var enumerator = UnityRuntimeServices.GetEnumerator(pathTransforms);
-            while (enumerator.MoveNext())
+            // The root is skipped so the path starts at the first child.
+            if (!(t == transform))
             {
-                var current = enumerator.Current;
-                if (!(current is Transform))
-                    current = (Transform)Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(UnityEngine.Transform));
-                t = (Transform)current;
-                // The root is skipped so the path starts at the first child.
-                if (!(t == transform))
-                {
-                    e.push(t);
-                    UnityRuntimeServices.Update(enumerator, t);
-                }
+                e.push(t);
             }
         }
         var pathArray = ((e.ToBuiltin(typeof(Transform))) as UnityEngine.Transform[]);

@@ -33,7 +33,7 @@ public class score : MonoBehaviour
     public virtual IEnumerator updateText()
     {
         scoreDiffer.active = true;
-        scoreDiffer.text = Boo.Lang.Runtime.RuntimeServices.op_Addition("+", ((f - System.Convert.ToInt32(text.text)).ToString()));
+        scoreDiffer.text = "+" + (f - System.Convert.ToInt32(text.text));
         yield return new WaitForSeconds(1);
         // After a second the leading "+" is removed, then the label is hidden.
         if (scoreDiffer.text.Length > 0)

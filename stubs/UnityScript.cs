@@ -1,5 +1,5 @@
-// Stand-in for the UnityScript and Boo runtime that Unity ships with its engine, which no registry
-// serves: the list and the helpers that the scripts converted from UnityScript call.
+// Stand-in for the UnityScript runtime that Unity ships with its engine, which no registry serves:
+// the list that the scripts converted from UnityScript use.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,24 +29,5 @@ namespace UnityScript.Lang
         public IEnumerator GetEnumerator() => items.GetEnumerator();
 
         public static implicit operator Array(System.Array array) => new Array(array.Cast<object>().ToArray());
-    }
-
-    public static class UnityRuntimeServices
-    {
-        public static IEnumerator GetEnumerator(object collection) => ((IEnumerable)collection).GetEnumerator();
-
-        /// <summary>Writes a changed loop value back to its collection: nothing to do for the objects the scripts loop over.</summary>
-        public static void Update(IEnumerator enumerator, object value)
-        {
-        }
-    }
-}
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static object Coerce(object value, Type toType) => toType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, toType);
-        public static string op_Addition(string lhs, string rhs) => lhs + rhs;
     }
 }
