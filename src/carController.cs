@@ -273,15 +273,15 @@ public class carController : MonoBehaviour {
 		this.rigidbody.MovePosition (temp);
 
 
-		float roationY = rigidbody.rotation.eulerAngles.y;
+		float rotationY = rigidbody.rotation.eulerAngles.y;
 
 		// Maps 0..360 to -180..180 so the ±13 checks work both ways.
-		if (roationY > 180) {
-			roationY = (360 - roationY) * -1 ;
+		if (rotationY > 180) {
+			rotationY = (360 - rotationY) * -1 ;
 		}
 		// Past 13 degrees while steering further the same way, yaw is set to ±30·speedP, at most
 		// ±15.
-		if (roationY > 13 && isAceleration > 0) {
+		if (rotationY > 13 && isAceleration > 0) {
 
 			float roY = 30 * speedP;
 			Quaternion rotation = rigidbody.rotation;
@@ -289,7 +289,7 @@ public class carController : MonoBehaviour {
 			angles.y = roY;
 			rotation.eulerAngles = angles;
 			rigidbody.rotation = rotation;
-		} else if (roationY < -13 && isAceleration < 0) {
+		} else if (rotationY < -13 && isAceleration < 0) {
 			float roY = -30 * speedP;
 			Quaternion rotation = rigidbody.rotation;
 			Vector3 angles = rotation.eulerAngles;
@@ -429,11 +429,11 @@ public class carController : MonoBehaviour {
 	}
 
 	public void StopAllAudio () {
-		foreach(AudioSource ua in allAudioSources) {
+		foreach(AudioSource audioSource in allAudioSources) {
 			// The object named "collide" is skipped so the crash sound that just started keeps
 			// playing.
-			if (ua.gameObject.name != "collide") {
-				ua.Stop ();
+			if (audioSource.gameObject.name != "collide") {
+				audioSource.Stop ();
 			}
 		}
 	}

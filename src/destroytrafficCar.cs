@@ -56,9 +56,9 @@ public class destroytrafficCar : UnityEngine.MonoBehaviour
         transform.GetChild(0).transform.rotation = UnityEngine.Quaternion.identity;
         // The child car is turned to face 180 degrees around y after its rotation was reset.
         UnityEngine.Quaternion tempAngle = transform.GetChild(0).transform.rotation;
-        UnityEngine.Vector3 temp2 = tempAngle.eulerAngles;
-        temp2.y = 180;
-        tempAngle.eulerAngles = temp2;
+        UnityEngine.Vector3 carAngles = tempAngle.eulerAngles;
+        carAngles.y = 180;
+        tempAngle.eulerAngles = carAngles;
         transform.GetChild(0).transform.rotation = tempAngle;
     }
 }

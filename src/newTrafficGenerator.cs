@@ -58,96 +58,96 @@ public class newTrafficGenerator : MonoBehaviour
 
     public virtual void generator(int lane)
     {
-        // generator is the spawn z, 300 units ahead of this object.
+        // spawnZ is 300 units ahead of this object.
         var z = transform.position.z;
-        var generator = z + 300;
+        var spawnZ = z + 300;
         // These pass the fixed lanes 0, 1 and 2, not the lane argument, so all three lanes are
         // checked whatever lane was picked.
         var currentLaneDistance = getAheadcarDistance(0) + z;
         var otherLaneDistanceL = getAheadcarDistance(1) + z;
         var otherLaneDistanceR = getAheadcarDistance(2) + z;
-        var racrCurrentLaneAheadCarDist = generator - currentLaneDistance;
-        var racrOtherLaneLAheadCarDist = generator - otherLaneDistanceL;
-        var racrOtherLaneRAheadCarDist = generator - otherLaneDistanceR;
+        var currentLaneGap = spawnZ - currentLaneDistance;
+        var otherLaneLGap = spawnZ - otherLaneDistanceL;
+        var otherLaneRGap = spawnZ - otherLaneDistanceR;
         // A car is placed only when every lane's furthest car is more than range short of the
         // spawn point. An empty lane returns -1, so its gap is 301.
-        if (!((racrCurrentLaneAheadCarDist <= range) || (racrOtherLaneLAheadCarDist <= range) || (racrOtherLaneRAheadCarDist <= range)))
+        if (!((currentLaneGap <= range) || (otherLaneLGap <= range) || (otherLaneRGap <= range)))
         {
             // Always takes the pool's first child. Reparenting it below removes it from the pool,
             // so the next GetChild(0) is a different car.
-            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[lane], (lanePos[lane] - 2)), -0.4f, generator);
+            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[lane], (lanePos[lane] - 2)), -0.4f, spawnZ);
             poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
             poolCars.GetChild(0).transform.parent = Lanes[lane].transform;
 
             float check;
-            int temp;
+            int partnerLane;
             float otherDistance;
             if (lane == 0)
             {
                 // An even roll picks the first of the two other lanes and an odd roll the second.
                 check = UnityEngine.Random.Range(0, 100);
-                temp = 1;
+                partnerLane = 1;
                 if ((check % 2) == 0)
-                    temp = 1;
+                    partnerLane = 1;
                 else
-                    temp = 2;
-                otherDistance = getAheadcarDistance(temp);
+                    partnerLane = 2;
+                otherDistance = getAheadcarDistance(partnerLane);
                 currentLaneDistance = otherDistance + z;
-                racrCurrentLaneAheadCarDist = generator - currentLaneDistance;
-                if (!(racrCurrentLaneAheadCarDist <= range))
+                currentLaneGap = spawnZ - currentLaneDistance;
+                if (!(currentLaneGap <= range))
                 {
                     // Offset of up to 59% of range, negated when the roll is even, e.g. range 40
                     // gives a z shift of up to ±23.6.
                     check = UnityEngine.Random.Range(0, 60) / 100.0f * range;
                     if ((UnityEngine.Random.Range(40, 60) % 2) == 0)
                         check = check * -1;
-                    poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[temp], (lanePos[temp] - 2)), -0.4f, generator + check);
+                    poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[partnerLane], (lanePos[partnerLane] - 2)), -0.4f, spawnZ + check);
                     poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                    poolCars.GetChild(0).transform.parent = Lanes[temp].transform;
+                    poolCars.GetChild(0).transform.parent = Lanes[partnerLane].transform;
                 }
             }
             else
                 if (lane == 1)
                 {
                     check = UnityEngine.Random.Range(0, 100);
-                    temp = 0;
+                    partnerLane = 0;
                     if ((check % 2) == 0)
-                        temp = 0;
+                        partnerLane = 0;
                     else
-                        temp = 2;
-                    var otherDistanceL = getAheadcarDistance(temp);
+                        partnerLane = 2;
+                    var otherDistanceL = getAheadcarDistance(partnerLane);
                     currentLaneDistance = otherDistanceL + z;
-                    racrCurrentLaneAheadCarDist = generator - currentLaneDistance;
-                    if (!(racrCurrentLaneAheadCarDist <= range))
+                    currentLaneGap = spawnZ - currentLaneDistance;
+                    if (!(currentLaneGap <= range))
                     {
                         check = UnityEngine.Random.Range(0, 60) / 100.0f * range;
                         if (UnityEngine.Random.Range(40, 60) % 2 == 0)
                             check = check * -1;
-                        poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[temp], (lanePos[temp] - 2)), -0.4f, generator + check);
+                        poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[partnerLane], (lanePos[partnerLane] - 2)), -0.4f, spawnZ + check);
                         poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                        poolCars.GetChild(0).transform.parent = Lanes[temp].transform;
+                        poolCars.GetChild(0).transform.parent = Lanes[partnerLane].transform;
                     }
                 }
                 else
                     if (lane == 2)
                     {
                         check = UnityEngine.Random.Range(0, 100);
-                        temp = 0;
+                        partnerLane = 0;
                         if ((check % 2) == 0)
-                            temp = 0;
+                            partnerLane = 0;
                         else
-                            temp = 1;
-                        var otherDistanceR = getAheadcarDistance(temp);
+                            partnerLane = 1;
+                        var otherDistanceR = getAheadcarDistance(partnerLane);
                         currentLaneDistance = otherDistanceR + z;
-                        racrCurrentLaneAheadCarDist = generator - currentLaneDistance;
-                        if (!(racrCurrentLaneAheadCarDist <= range))
+                        currentLaneGap = spawnZ - currentLaneDistance;
+                        if (!(currentLaneGap <= range))
                         {
                             check = UnityEngine.Random.Range(0, 60) / 100.0f * range;
                             if ((UnityEngine.Random.Range(40, 60) % 2) == 0)
                                 check = check * -1;
-                            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[temp], (lanePos[temp] - 2)), -0.4f, generator + check);
+                            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[partnerLane], (lanePos[partnerLane] - 2)), -0.4f, spawnZ + check);
                             poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                            poolCars.GetChild(0).transform.parent = Lanes[temp].transform;
+                            poolCars.GetChild(0).transform.parent = Lanes[partnerLane].transform;
                         }
                     }
         }

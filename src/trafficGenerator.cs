@@ -78,36 +78,36 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
         // then counts as a gap of 20.
         if (distance == -1 || !((distance >= 100) || (distance <= 30)))
         {
-            float temp;
+            float roll;
             if (distance == -1)
                 distance = 20;
             // New car goes 30 to 64 units beyond the lane's furthest car, e.g. a gap of 50 with a
             // roll of 40 puts it 90 ahead.
-            var temp2 = UnityEngine.Random.Range(30, 65);
-            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[lane], (lanePos[lane] - 2)), -0.4f, distance + transform.position.z + temp2);
+            var spacing = UnityEngine.Random.Range(30, 65);
+            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[lane], (lanePos[lane] - 2)), -0.4f, distance + transform.position.z + spacing);
             poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
             poolCars.GetChild(0).transform.parent = Lanes[lane].transform;
-            var check = 0;
-            temp = 0;
-            var zzz = distance + transform.position.z + temp2;
+            var partnerLane = 0;
+            roll = 0;
+            var spawnZ = distance + transform.position.z + spacing;
             float Dist1;
             if (lane == 0)
             {
-                temp = UnityEngine.Random.Range(0, 100);
-                check = 1;
-                if ((temp % 2) == 0)
-                    check = 1;
+                roll = UnityEngine.Random.Range(0, 100);
+                partnerLane = 1;
+                if ((roll % 2) == 0)
+                    partnerLane = 1;
                 else
-                    check = 2;
-                Dist1 = getAheadcarDistance(check);
+                    partnerLane = 2;
+                Dist1 = getAheadcarDistance(partnerLane);
                 // The partner car is placed only when the partner lane's gap is outside 5 to 55,
                 // e.g. a gap of 40 gives 10, so no car.
                 if (!(UnityEngine.Mathf.Abs(Dist1 - 30) <= 25))
                 {
                     // The partner car's z is picked up to 30 units behind the first car.
-                    poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
+                    poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[partnerLane], (lanePos[partnerLane] - 2)), -0.4f, UnityEngine.Random.Range(spawnZ - 30, spawnZ));
                     poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                    poolCars.GetChild(0).transform.parent = Lanes[check].transform;
+                    poolCars.GetChild(0).transform.parent = Lanes[partnerLane].transform;
                 }
                 else
                     xxx++;
@@ -115,18 +115,18 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
             else
                 if (lane == 1)
                 {
-                    temp = UnityEngine.Random.Range(0, 100);
-                    check = 0;
-                    if ((temp % 2) == 0)
-                        check = 0;
+                    roll = UnityEngine.Random.Range(0, 100);
+                    partnerLane = 0;
+                    if ((roll % 2) == 0)
+                        partnerLane = 0;
                     else
-                        check = 2;
-                    var Dist2 = getAheadcarDistance(check);
+                        partnerLane = 2;
+                    var Dist2 = getAheadcarDistance(partnerLane);
                     if (!(UnityEngine.Mathf.Abs(Dist2 - 30) <= 25))
                     {
-                        poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
+                        poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[partnerLane], (lanePos[partnerLane] - 2)), -0.4f, UnityEngine.Random.Range(spawnZ - 30, spawnZ));
                         poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                        poolCars.GetChild(0).transform.parent = Lanes[check].transform;
+                        poolCars.GetChild(0).transform.parent = Lanes[partnerLane].transform;
                     }
                     else
                         xxx++;
@@ -134,18 +134,18 @@ public class trafficGenerator : UnityEngine.MonoBehaviour
                 else
                     if (lane == 2)
                     {
-                        temp = UnityEngine.Random.Range(0, 100);
-                        check = 0;
-                        if ((temp % 2) == 0)
-                            check = 0;
+                        roll = UnityEngine.Random.Range(0, 100);
+                        partnerLane = 0;
+                        if ((roll % 2) == 0)
+                            partnerLane = 0;
                         else
-                            check = 1;
-                        var Dist3 = getAheadcarDistance(check);
+                            partnerLane = 1;
+                        var Dist3 = getAheadcarDistance(partnerLane);
                         if (!(UnityEngine.Mathf.Abs(Dist3 - 30) <= 25))
                         {
-                            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[check], (lanePos[check] - 2)), -0.4f, UnityEngine.Random.Range(zzz - 30, zzz));
+                            poolCars.GetChild(0).transform.position = new Vector3(UnityEngine.Random.Range(lanePos[partnerLane], (lanePos[partnerLane] - 2)), -0.4f, UnityEngine.Random.Range(spawnZ - 30, spawnZ));
                             poolCars.GetChild(0).gameObject.SetActiveRecursively(true);
-                            poolCars.GetChild(0).transform.parent = Lanes[check].transform;
+                            poolCars.GetChild(0).transform.parent = Lanes[partnerLane].transform;
                         }
                         else
                             xxx++;
